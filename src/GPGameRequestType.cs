@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Starts at 1, so zero names no request type.
+/// </summary>
+public enum GPGameRequestType  {
+	
+	TYPE_GIFT = 1,
+	TYPE_WISH = 2
+}

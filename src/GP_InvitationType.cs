@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// The zero default is INVITATION_TYPE_REAL_TIME.
+/// </summary>
+public enum GP_InvitationType  {
+		INVITATION_TYPE_REAL_TIME = 0,
+		INVITATION_TYPE_TURN_BASED = 1
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// The zero default is SORT_ORDER_MOST_RECENT_FIRST.
+/// </summary>
+public enum GP_TBM_MatchesSortOrder  {
+
+		SORT_ORDER_MOST_RECENT_FIRST = 0, 
+		SORT_ORDER_SOCIAL_AGGREGATION = 1
+	
+}
