@@ -55,8 +55,8 @@ static class Program
 			Console.WriteLine("  bubbles in the field: " + bubbles.Count);
 			foreach (var g in bubbles.GroupBy(b => b.colour))
 				Console.WriteLine("    " + g.Key + ": " + string.Join(" ", g.Select(b => (Vector2)b.position)));
-			GameObject shot = scene.shot();
-			Console.WriteLine("  at the launcher: " + (shot ? scene.colour(shot) : "nothing yet"));
+			foreach (GameObject shot in scene.shots())
+				Console.WriteLine("  shot: " + scene.colour(shot) + " at " + (Vector2)shot.transform.position);
 		}
 		foreach (string e in Player.events) Console.WriteLine("  did: " + e);
 		Player.events.Clear();

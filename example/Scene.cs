@@ -55,7 +55,7 @@ public class Scene
 		return r;
 	}
 
-	static BoxCollider2D box(GameObject g, float w, float h, bool trigger = false)
+	static BoxCollider2D box(GameObject g, float w, float h, bool trigger = true)
 	{
 		var b = g.AddComponent<BoxCollider2D>();
 		b.size = new Vector2(w, h);
@@ -63,10 +63,11 @@ public class Scene
 		return b;
 	}
 
-	static CircleCollider2D circle(GameObject g, float radius)
+	static CircleCollider2D circle(GameObject g, float radius, bool trigger = false)
 	{
 		var c = g.AddComponent<CircleCollider2D>();
 		c.radius = radius;
+		c.isTrigger = trigger;
 		return c;
 	}
 
@@ -110,12 +111,12 @@ public class Scene
 		shooter = field.AddComponent<bublesshooter2016>();
 		shooter.maskbubble = 1 << bubble_layer;
 		shooter.boxcreate = obj("boxcreate", field, 0, 4);
-		box(shooter.boxcreate, 5, 2, true);
+		box(shooter.boxcreate, 5, 2);
 		shooter.bubblestartposition = obj("launcher", field, 0, -4);
-		box(shooter.bubblestartposition, 1, 1, true);
+		box(shooter.bubblestartposition, 1, 1);
 		look(shooter.bubblestartposition);
 		look(obj("arrow", shooter.bubblestartposition, 0, 0, -0.1f));
-		foreach (float x in new[] { -2.75f, 2.75f }) box(obj("wall", field, x, 0), 0.4f, 12);
+		foreach (float x in new[] { -2.75f, 2.75f }) box(obj("wall", field, x, 0), 0.4f, 12, false);
 		shooter.pathPrefab = effect("path", false);
 
 		var material = new PhysicsMaterial2D { name = "bubble", bounciness = 0.4f };
@@ -196,7 +197,7 @@ public class Scene
 		{
 			GameObject level = obj("level" + (i + 1), m.levels, i % 2 == 0 ? -1 : 1, -3 + i * 1.4f);
 			look(level, "level");
-			circle(level, 0.4f);
+			circle(level, 0.4f, true);
 			text("txt", level, 0, 0, (i + 1).ToString());
 			GameObject stars = obj("stars", level, 0, -0.4f);
 			for (int j = 0; j < 3; j++) look(obj("star", stars, (j - 1) * 0.25f, 0));
@@ -331,7 +332,7 @@ public class Scene
 		box(h.avatar, 0.8f, 0.8f);
 		h.namePlayerAndroid = text("playername", h.avatar, 0.9f, 0.15f);
 		h.score = text("playerscore", h.avatar, 0.9f, -0.15f);
-		GameObject leader = obj("leader", backdrop, 1.5f, 4.2f, -6);
+		GameObject leader = obj("leaderavatar", map, 1.5f, 4.2f, -1);
 		look(leader, "leaderavatar");
 		text("txtleader", leader, 0, 0.5f);
 		text("txtscore", leader, 0, -0.5f);
@@ -398,11 +399,12 @@ public class Scene
 
 	public string colour(GameObject bubble) => int.TryParse(bubble.name, out int i) ? shooter.bubbles[i].transform.FindChild("ball").GetComponent<SpriteRenderer>().sprite.name : bubble.name;
 
-	// the bubble waiting at the launcher, if any
-	public GameObject shot()
+	// the shots: the bubble waiting at the launcher and any in flight (the dotted path's bubble aside)
+	public List<GameObject> shots()
 	{
+		var list = new List<GameObject>();
 		foreach (Transform t in field.transform)
-			if (t.tag == "bubble" && t.position == shooter.bubblestartposition.transform.position) return t.gameObject;
-		return null;
+			if (t.tag == "bubble" && !t.GetComponent<bubbles>().path_bubble) list.Add(t.gameObject);
+		return list;
 	}
 }

@@ -95,7 +95,7 @@ namespace UnityEngine
 			}
 			catch (Exception e)
 			{
-				Debug.Log(e.GetType().Name + " in " + type.Name + "." + message + ": " + e.Message + e.StackTrace);
+				Debug.Log(e.GetType().Name + " in " + type.Name + "." + message + ": " + e.Message);
 				errors.Add(e);
 			}
 		}
