@@ -2,6 +2,7 @@
 // blank placeholder sprites and clips, plus the player's input in world coordinates.
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using TMPro;
 using UnityEngine;
 
@@ -19,7 +20,7 @@ public class Scene
 	{
 		Player.reset();
 		AndroidNative.reset();
-		typeof(Global).TypeInitializer.Invoke(null, null);
+		reset_global();
 		UnityEngine.Random.InitState(seed);
 		Application.isEditor = false;
 		Application.platform = RuntimePlatform.Android;
@@ -32,6 +33,15 @@ public class Scene
 		foreach (GameObject r in s.roots) r.SetActive(r != s.field && r != s.map && r != s.dialog);
 		Player.frame();
 		return s;
+	}
+
+	// Global's statics start from their defaults on every load, as on a fresh start of the game
+	static Dictionary<FieldInfo, object> global_defaults;
+	static void reset_global()
+	{
+		FieldInfo[] fields = typeof(Global).GetFields(BindingFlags.Public | BindingFlags.Static);
+		global_defaults ??= fields.ToDictionary(f => f, f => f.GetValue(null) is System.Array a ? a.Clone() : f.GetValue(null));
+		foreach (FieldInfo f in fields) f.SetValue(null, global_defaults[f] is System.Array a ? a.Clone() : global_defaults[f]);
 	}
 
 	GameObject obj(string name, GameObject parent, float x = 0, float y = 0, float z = 0)

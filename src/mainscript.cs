@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -158,10 +159,15 @@ public class mainscript : MonoBehaviour {
 	}
 
 	public void swithfade (int next) {
-		// no animation event here: the fade ends at once
-		fade f = gmobj [4].GetComponent<fade> ();
-		f.next_typegame = next;
-		f.next_type_game ();
+		// the fade plays for a moment, then hands over to the next mode, as its animation's event does
+		gmobj [4].GetComponent<fade> ().next_typegame = next;
+		gmobj [4].GetComponent<Animator> ().Play (Animator.StringToHash ("fade"));
+		StartCoroutine (fade_end ());
+	}
+
+	IEnumerator fade_end () {
+		yield return new WaitForSeconds (0.3f);
+		gmobj [4].GetComponent<fade> ().next_type_game ();
 	}
 
 	public void play_sound (int id) {
