@@ -104,6 +104,7 @@ namespace UnityEngine
 		// Awake and OnEnable when a behaviour becomes active, OnDisable when it stops
 		internal static void enable(MonoBehaviour m, bool on)
 		{
+			if (!on && !m.awoken) return;
 			if (on && !m.awoken) { m.awoken = true; send(m, "Awake", null); }
 			if (m.enabled) send(m, on ? "OnEnable" : "OnDisable", null);
 		}
