@@ -7,12 +7,13 @@ using UnityEngine;
 
 static class Program
 {
+	const string commands = "tap X Y, aim X Y, fire, key escape, answer positive|negative|neutral, wait SECONDS, seed N, show";
 	static readonly string[] modes = { "level play", "won", "lost", "", "", "map", "exit screen" };
 
 	static void Main(string[] args)
 	{
 		string prefs = args.Length > 0 ? args[0] : "progress.txt";
-		Console.WriteLine("Progress is kept in " + prefs + ". Commands: tap X Y, aim X Y, fire, key escape, answer positive|negative|neutral, wait SECONDS, seed N, show");
+		Console.WriteLine("Progress is kept in " + prefs + ". Commands: " + commands);
 		Scene scene = Scene.load(prefs);
 		string line;
 		while (!Player.quit && (line = Console.ReadLine()) != null)
@@ -37,7 +38,7 @@ static class Program
 			}
 			catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException)
 			{
-				Console.WriteLine("usage: tap X Y, aim X Y, fire, key escape, answer positive|negative|neutral, wait SECONDS, seed N, show");
+				Console.WriteLine("usage: " + commands);
 			}
 		}
 		Console.WriteLine(Player.quit ? "The game has quit." : "End of input.");

@@ -141,9 +141,7 @@ public class Scene
 			body.gravityScale = 0;
 			body.isKinematic = true;
 			b.AddComponent<bubbles>();
-			var ball = new GameObject("ball");
-			ball.transform.parent = b.transform;
-			look(ball, c);
+			look(obj("ball", b), c);
 			return b;
 		}).ToArray();
 		shooter.bonusSprite = sprites("bonus", 3);
@@ -177,19 +175,12 @@ public class Scene
 		{
 			GameObject p = prefab("pattern" + k);
 			box(p, 3.3f, 2);
-			for (int i = 0; i < shape.Length; i += 2)
+			for (int i = 0; i <= shape.Length; i += 2)
 			{
-				var slot = new GameObject("slot");
-				slot.transform.parent = p.transform;
-				slot.transform.localPosition = new Vector3(shape[i], shape[i + 1], 0);
+				GameObject slot = i < shape.Length ? obj("slot", p, shape[i], shape[i + 1]) : obj("bonus", p, 0, -0.9f);
 				look(slot);
 				circle(slot, 0.5f);
 			}
-			var bonus = new GameObject("bonus");
-			bonus.transform.parent = p.transform;
-			bonus.transform.localPosition = new Vector3(0, -0.9f, 0);
-			look(bonus);
-			circle(bonus, 0.5f);
 			return p;
 		}).ToArray();
 
@@ -241,13 +232,11 @@ public class Scene
 		}
 	}
 
-	static ponydressup pony(GameObject g)
+	ponydressup pony(GameObject g)
 	{
 		GameObject[] parts(string name, int count) => Enumerable.Range(0, count).Select(i =>
 		{
-			var p = new GameObject(name + i);
-			p.transform.parent = g.transform;
-			p.transform.localPosition = Vector3.zero;
+			GameObject p = obj(name + i, g);
 			look(p);
 			return p;
 		}).ToArray();
