@@ -7,7 +7,7 @@ using UnityEngine;
 
 static class Program
 {
-	const string commands = "tap X Y, aim X Y, fire, key escape, answer positive|negative|neutral, wait SECONDS, seed N, show";
+	const string commands = "tap X Y, aim X Y, fire, key escape, answer positive|negative|neutral, wait SECONDS, seed N, show, inapp PRODUCT_ID";
 	static readonly string[] modes = { "level play", "won", "lost", "", "", "map", "exit screen" };
 
 	static void Main(string[] args)
@@ -33,6 +33,7 @@ static class Program
 					case "wait": scene.wait(n(1)); break;
 					case "seed": UnityEngine.Random.InitState((int)n(1)); break;
 					case "show": show(scene); break;
+					case "inapp": SA_Singleton<AndroidAdMobController>.instance.request_in_app(w[1]); Player.frame(); break;
 					default: Console.WriteLine("unknown command: " + w[0]); break;
 				}
 			}

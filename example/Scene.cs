@@ -122,6 +122,7 @@ public class Scene
 		shooter.maskbubble = 1 << bubble_layer;
 		shooter.boxcreate = obj("boxcreate", field, 0, 4);
 		box(shooter.boxcreate, 5, 2);
+		shooter.boxcreate.layer = bubble_layer;
 		shooter.bubblestartposition = obj("launcher", field, 0, -4);
 		box(shooter.bubblestartposition, 1, 1);
 		look(shooter.bubblestartposition);

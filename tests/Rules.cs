@@ -162,6 +162,23 @@ public class Rules
 		Assert.Empty(Player.errors);
 	}
 
+	// while the supply lasts the top row hangs from the spawn box: a popped column takes only itself
+	[Fact]
+	public void top_row_hangs_from_the_box()
+	{
+		Scene s = Play.start("open_level=5");
+		s.level(5);
+		s.plain();
+		GameObject target = s.target();
+		GameObject[] column = s.grid().Where(g => Mathf.Abs(g.transform.position.x - target.transform.position.x) < 0.1f).ToArray();
+		foreach (GameObject g in column) g.name = "0";
+		int before = s.grid().Count;
+		s.shoot(target, "0");
+		Assert.Equal(before - column.Length, s.grid().Count);
+		Assert.All(column, g => Assert.True(!g || g.transform.parent == s.shooter.getbubbles_destroyzona()));
+		Assert.Empty(Player.errors);
+	}
+
 	// the field drops one row every time_linemovie; a bubble within 1.5 of the launcher loses the level
 	[Fact]
 	public void field_drops_to_the_defeat_line()
