@@ -119,6 +119,14 @@ public class Highscore : MonoBehaviour {
 
     void OnDestroy()
 	{
+		// The static event outlives the scene, so its handler is always dropped.
+		GooglePlayManager.ActionScoreRequestReceived -= ActionScoreRequestReceived;
+		if (!SA_Singleton<AndroidAdMobController>.IsDestroyed)
+		{
+			SA_Singleton<AndroidAdMobController>.instance.removeEventListener("on_interstitial_ad_loaded", OnInterstisialsLoaded);
+			SA_Singleton<AndroidAdMobController>.instance.removeEventListener("on_interstitial_ad_opened", OnInterstisialsOpen);
+			SA_Singleton<AndroidAdMobController>.instance.removeEventListener("on_ad_purchase_request", OnInAppRequest);
+		}
 		// Listeners are removed only while the connection singleton is still alive, which matters
 		// during scene teardown.
 		if (!SA_Singleton<GooglePlayConnection>.IsDestroyed)

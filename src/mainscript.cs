@@ -129,12 +129,13 @@ public class mainscript : MonoBehaviour {
 			break;
 		case 1:
 			gift = Global.num_star_level [n] == 0 && unlock_item (n);
+			int record = Global.num_score > Global.num_score_level [n] ? Global.num_score : 0; // 0: no new record
 			Global.num_score_level [n] = Mathf.Max (Global.num_score_level [n], Global.num_score);
 			Global.num_star_level [n] = Mathf.Max (Global.num_star_level [n], shooter.gui_num_star);
 			Global.open_level = Mathf.Max (Global.open_level, Mathf.Min (n + 2, Global.num_score_level.Length));
 			Global.star_send = true;
 			save_game ();
-			dialog.set_menu (0, shooter.gui_num_star, Global.num_score, Global.num_score_level [n]);
+			dialog.set_menu (0, shooter.gui_num_star, Global.num_score, record);
 			gmobj [3].SetActive (true);
 			break;
 		case 2:

@@ -70,7 +70,7 @@ public class menuvd : MonoBehaviour {
 					txt [4].SetActive (true);
 					txt [4].GetComponent<TMPro.TextMeshPro> ().text = num_newrecord.ToString ();
 				}
-                txt[2].GetComponent<TMPro.TextMeshPro>().text = string.Format("{0}: {1}", Global.str_bestscore[Global.Select_Language], num_newrecord);
+                txt[2].GetComponent<TMPro.TextMeshPro>().text = string.Format("{0}: {1}", Global.str_bestscore[Global.Select_Language], Global.num_score_level[Global.select_level]);
                 // The star count is stored unclamped. OnEnable positions this many stars before
                 // Update limits it to 3.
                 num_star = nnum_star;

@@ -68,7 +68,7 @@ public class ponydressup : MonoBehaviour {
 		int p=id*4;
 		// The sprites stay unchanged when the sheet lacks all four entries for this id.
 		if(p+4>sgriva.Length)return;
-		for(int k=0;k<hvost.Length;k++){
+		for(int k=0;k<griva.Length;k++){
 			griva[k].GetComponent<SpriteRenderer>().sprite=sgriva[p+k];
 		}
 	}

@@ -185,7 +185,7 @@ public class Jobs
 	[Fact]
 	public void dialogs_from_the_map()
 	{
-		Scene s = Play.start("upgrade4=2");
+		Scene s = Play.start("upgrade4=2", "upgrade5=1");
 		s.tap(-2.2f, -4.5f);
 		Assert.Equal(3, s.menu.type_menu);
 		Assert.True(s.menu.dialog[0].activeSelf);
@@ -204,6 +204,12 @@ public class Jobs
 		s.tap(tail.x, tail.y);
 		Assert.Equal("0/2", s.menu.txt[17].text());
 		Assert.Equal("tail0", s.hero.GetComponent<ponydressup>().hvost[0].GetComponent<SpriteRenderer>().sprite.name);
+		// the mane redraws all its parts, however many the tail has
+		ponydressup pony = s.hero.GetComponent<ponydressup>();
+		pony.hvost = pony.hvost.Take(2).ToArray();
+		Vector3 mane = s.menu.txt[18].transform.position;
+		s.tap(mane.x, mane.y);
+		Assert.Equal("mane7", pony.griva[3].GetComponent<SpriteRenderer>().sprite.name);
 		s.tap(-1, -2.4f);
 		// difficulty: hard moves the marker and gives the next level five colours
 		s.tap(-1.4f, -4.5f);
@@ -280,6 +286,12 @@ public class Jobs
 		Assert.Equal("created", h.avatar.GetComponent<SpriteRenderer>().sprite.name);
 		s.tap(-1.66f, -3.46f);
 		Assert.Equal(1, games.leaderboard_ui_opened);
+		// once the camera's scripts are gone, a later load of the top scores no longer reaches them
+		Object.Destroy(s.camera);
+		Player.frame();
+		games.SubmitScoreById("YOUR_LEADERBOARD_ID", 90);
+		games.LoadTopScores("YOUR_LEADERBOARD_ID", GPBoardTimeSpan.ALL_TIME, GPCollectionType.GLOBAL, 1);
+		Assert.Equal("40", leader.transform.FindChild("txtscore").gameObject.text());
 		Assert.Empty(Player.errors);
 	}
 

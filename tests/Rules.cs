@@ -242,6 +242,7 @@ public class Rules
 		s.win();
 		Assert.Equal("Your score: 25", s.menu.txt[1].text());
 		Assert.Equal("Best score: 1000", s.menu.txt[2].text());
+		Assert.False(s.menu.txt[3].activeSelf);
 		Assert.Equal((1000, 3), (Global.num_score_level[0], Global.num_star_level[0]));
 		Assert.Empty(Player.errors);
 	}
