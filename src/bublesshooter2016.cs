@@ -57,7 +57,7 @@ public class bublesshooter2016 : MonoBehaviour
 
 	// TEMP
 	Vector3 tempVector3;
-	Vector3 tempVector2;
+	Vector2 tempVector2;
 	Color tempColor;
 	Quaternion qTemp;
 
@@ -147,7 +147,7 @@ public class bublesshooter2016 : MonoBehaviour
 
 			if (ratioscreenwall) { // bubbles wall change ratio_screen wall
 			boxcreate.transform.localScale = SetAspectScreenObjectX (boxcreate.transform.localScale);
-			bubblestartposition.GetComponent<BoxCollider2D> ().size = (Vector2)SetAspectScreenObjectX (bubblestartposition.GetComponent<BoxCollider2D> ().size);
+			bubblestartposition.GetComponent<BoxCollider2D> ().size = SetAspectScreenObjectX (bubblestartposition.GetComponent<BoxCollider2D> ().size);
 		}
 	}
 
@@ -216,7 +216,7 @@ public class bublesshooter2016 : MonoBehaviour
 		
 		// preview bubbles
 		if (preview_transform [ 0 ]) {
-			(preview_transform [ 0 ].transform.parent).gameObject.SetActive (false);
+			preview_transform [ 0 ].parent.gameObject.SetActive (false);
 			
 			preview_bubbles = creatobject ("preview");
 			for (int i = 0; i < preview_transform.Length; i++) {
@@ -349,14 +349,13 @@ public class bublesshooter2016 : MonoBehaviour
 		if (quitgame) {
 			return;
 		}
-		GameObject _ef = (GameObject)Instantiate(effect[id_effect], pos.position, Quaternion.identity);
+		GameObject _ef = Instantiate(effect[id_effect], pos.position, Quaternion.identity);
 		Destroy(_ef, time_destroy);
 	}
 
 	GameObject create_onebubble (int id_bubble, Vector3 pos, bool path)
 	{
-		GameObject temp;
-		temp = (GameObject)Instantiate (bubbles [id_bubble], pos, Quaternion.identity);
+		GameObject temp = Instantiate (bubbles [id_bubble], pos, Quaternion.identity);
 		temp.name = id_bubble.ToString ();
 		temp.GetComponent<bubbles> ().set_bubbleshoter2016 (this);
 		temp.GetComponent<bubbles> ().set_mask (maskbubble);
@@ -370,19 +369,19 @@ public class bublesshooter2016 : MonoBehaviour
 		if (!path) {
 			// YES EYES
 			if (UnityEngine.Random.Range (0, 3) == 0) {
-				GameObject teye = (GameObject)Instantiate (eyes, temp.transform.position, Quaternion.identity);
+				GameObject teye = Instantiate (eyes, temp.transform.position, Quaternion.identity);
 				teye.transform.parent = temp.transform;
 			}
 			// efect
 			if (UnityEngine.Random.Range (0, 100) < chance_efrozen) {
-				GameObject teye = (GameObject)Instantiate (efrozen, vSetGetVector3 (temp.transform.position.x, temp.transform.position.y, -0.01f), Quaternion.identity);
+				GameObject teye = Instantiate (efrozen, vSetGetVector3 (temp.transform.position.x, temp.transform.position.y, -0.01f), Quaternion.identity);
 				teye.name = "efrozen";
 				teye.transform.parent = temp.transform;
 				temp.GetComponent<bubbles> ().efrozen = 1;
 			}
 			// efect fire
 			if (UnityEngine.Random.Range (0, 100) < chance_ebubble) {
-				GameObject teye = (GameObject)Instantiate (ebubble, vSetGetVector3 (temp.transform.position.x, temp.transform.position.y, -0.01f), Quaternion.identity);
+				GameObject teye = Instantiate (ebubble, vSetGetVector3 (temp.transform.position.x, temp.transform.position.y, -0.01f), Quaternion.identity);
 				teye.name = "ebubble";
 				teye.transform.parent = temp.transform;
 				temp.GetComponent<bubbles> ().ebubble = 1;
@@ -522,11 +521,11 @@ public class bublesshooter2016 : MonoBehaviour
 		for (int px = 0; px < coint; px++) {
 			// type_create counts from 1; a value past the pattern list picks a random pattern for
 			// each slot.
-			int _type_create = (type_create - 1);
+			int _type_create = type_create - 1;
 			if (_type_create >= primitivepath.Length) {
 				_type_create = UnityEngine.Random.Range(0, primitivepath.Length);
 			}
-			GameObject temp = (GameObject)Instantiate (primitivepath [(_type_create)], vSetGetVector3 ((createposition.x - 0.1f + pos_step) + _distancepath * px, createposition.y + pos_step, createposition.z), Quaternion.identity);
+			GameObject temp = Instantiate (primitivepath [_type_create], vSetGetVector3 ((createposition.x - 0.1f + pos_step) + _distancepath * px, createposition.y + pos_step, createposition.z), Quaternion.identity);
 			
 			temp.transform.parent = zona_primitive.transform;
 			foreach (Transform getp in temp.transform) {
@@ -568,7 +567,7 @@ public class bublesshooter2016 : MonoBehaviour
 			time_realmoveline = time_linemovie;
 			bubblezona.transform.position = vSetGetVector3 (0, bubbleRadius2X * (bubblesScenaMax / bubblesNumLine), 0);
 			foreach (Transform bles in bubblezona.transform) {
-				GameObject thisbleek = (GameObject)Instantiate (bleek, bles.position, bles.rotation);
+				GameObject thisbleek = Instantiate (bleek, bles.position, bles.rotation);
 				thisbleek.transform.parent = bles;
 			}
 		}
@@ -625,7 +624,7 @@ public class bublesshooter2016 : MonoBehaviour
 	public void check_animatebubble (Transform bubble, float Radius)
 	{
 		float timewave = 2f;
-		GameObject tempwave = (GameObject)Instantiate (wave, vSetGetVector3 (bubble.position.x, bubble.position.y, wave.transform.position.z), wave.transform.rotation);
+		GameObject tempwave = Instantiate (wave, vSetGetVector3 (bubble.position.x, bubble.position.y, wave.transform.position.z), wave.transform.rotation);
 		Destroy (tempwave, timewave);
 		
 		if (!wave_all) {
@@ -640,7 +639,7 @@ public class bublesshooter2016 : MonoBehaviour
 		
 		foreach (Transform tBubbles in bubblezona.transform) {
 			if (Vector2.Distance (bubble.position, tBubbles.position) < Radius) {
-				GameObject thisbleek = (GameObject)Instantiate (bleek, tBubbles.position, tBubbles.rotation);
+				GameObject thisbleek = Instantiate (bleek, tBubbles.position, tBubbles.rotation);
 				thisbleek.transform.parent = tBubbles;
 				tBubbles.GetComponent<bubbles> ().destroy_bubble ();
 			}
@@ -652,7 +651,7 @@ public class bublesshooter2016 : MonoBehaviour
 		if (!bubblestart) {
 			return new Vector2 (1, 0);
 		}
-		Vector2 v = (Vector2)(Camera.main.ScreenToWorldPoint(Input.mousePosition) - bubblestartposition.transform.position);
+		Vector2 v = Camera.main.ScreenToWorldPoint(Input.mousePosition) - bubblestartposition.transform.position;
 		v = v.normalized;
 		// Clamps the upward component so the shot never goes flatter than this; the vector is not
 		// renormalised, so very flat aims are slightly longer.
@@ -754,7 +753,7 @@ public class bublesshooter2016 : MonoBehaviour
 					// box centre, skipping the area right next to the launcher.
 					if (path_bubble.transform.position.y < boxcreate.transform.position.y) {
 						if (Vector2.Distance (path_bubble.transform.position, bubblestartposition.transform.position) > 0.8f) {
-							GameObject temp_GOpath = (GameObject)Instantiate (pathPrefab, path_bubble.transform.position, Quaternion.identity);
+							GameObject temp_GOpath = Instantiate (pathPrefab, path_bubble.transform.position, Quaternion.identity);
 							temp_GOpath.transform.parent = path_allbubble.transform;
 						}
 					} else {
@@ -868,7 +867,7 @@ public class bublesshooter2016 : MonoBehaviour
 	{
 		tempVector2.x = x;
 		tempVector2.y = y;
-		return (Vector2)tempVector2;
+		return tempVector2;
 	}
 	
 	Quaternion vSetGetQuaternion (float x, float y, float z, float w)

@@ -188,7 +188,7 @@ public class mainscript : MonoBehaviour {
 	}
 
 	public void show_bonus_txt (Transform pos, string txt) {
-		GameObject t = (GameObject)Instantiate (bonus_txt, vSetGetVector3 (pos.position.x, pos.position.y, -1f), Quaternion.identity);
+		GameObject t = Instantiate (bonus_txt, vSetGetVector3 (pos.position.x, pos.position.y, -1f), Quaternion.identity);
 		t.GetComponent<TMPro.TextMeshPro> ().text = txt;
 		Destroy (t, 1f);
 	}

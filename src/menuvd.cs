@@ -61,7 +61,6 @@ public class menuvd : MonoBehaviour {
 				txt [1].GetComponent<TMPro.TextMeshPro> ().text = string.Format ("{0}: {1}", Global.str_yourscore [Global.Select_Language], num_score);
 				txt [3].GetComponent<TMPro.TextMeshPro> ().text = Global.text_newrecord [Global.Select_Language];
 				set_obj (0);
-				txt [0].GetComponent<TMPro.TextMeshPro> ().text = Global.dialog_victory [Global.Select_Language];
 				if (num_newrecord == 0) {
 					txt [3].SetActive (false);
 					txt [4].SetActive (false);
@@ -169,7 +168,7 @@ public class menuvd : MonoBehaviour {
 			// The collider is enabled only while its size is read, and it is disabled again at the
 			// end of this block.
 			GetComponent<BoxCollider2D>().enabled = true;
-			size_zona = GetComponent<BoxCollider2D>().size * 1f;		
+			size_zona = GetComponent<BoxCollider2D>().size;		
 			// The stars start from a point 0.3 of the collider width left of the center and 0.6 of
 			// its height above it. With a size of 10×8, that is (-3, +4.8), and star 2 lands a
 			// further 8 higher.

@@ -28,7 +28,7 @@ namespace UnionAssets.FLE {
 		public void dispatch(string name, object data = null) {
 			CEvent e = new CEvent(name, data);
 			foreach (Delegate d in of(name).ToArray()) {
-				if (d is Action) ((Action)d)();
+				if (d is Action action) action();
 				else ((Action<CEvent>)d)(e);
 			}
 		}
