@@ -209,7 +209,7 @@ public class Scene
 
 		// the map's buttons and options ride on the backdrop, which stays with the camera on the map
 		string[] buttons = { "buttonhelp", "buttondifficulty", "buttondressup" };
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < buttons.Length; i++)
 		{
 			GameObject b = obj(buttons[i], backdrop, -2.2f + i * 0.8f, -4.5f, -6);
 			b.tag = "button";
@@ -223,7 +223,7 @@ public class Scene
 		panel.AddComponent<Animator>();
 		panel.AddComponent<options>();
 		string[] names = { "sound", "music", "leader" };
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < names.Length; i++)
 		{
 			GameObject b = obj(names[i], panel, 0, 0.8f + i * 0.8f);
 			b.tag = "button";
@@ -271,7 +271,7 @@ public class Scene
 		txt[4] = text("record", menu.obj[0], 0.8f, 1.1f);
 		for (int i = 5; i < 14; i++) txt[i] = text("help" + (i - 4), menu.dialog[0], 0, 1.6f - (i - 5) * 0.4f);
 		string[] choices = { "easy", "normal", "hard" };
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < choices.Length; i++)
 		{
 			txt[14 + i] = text(choices[i], menu.obj[2], 0, 1 - i * 0.8f);
 			box(txt[14 + i], 1.5f, 0.5f);
@@ -279,7 +279,7 @@ public class Scene
 		menu.select = obj("select", menu.obj[2], 0, 0.7f);
 		look(menu.select);
 		string[] counters = { "tail", "mane", "accessory", "colour" };
-		for (int i = 0; i < 4; i++)
+		for (int i = 0; i < counters.Length; i++)
 		{
 			txt[17 + i] = text(counters[i], menu.obj[3], -1.2f + i * 0.8f, -0.5f);
 			box(txt[17 + i], 0.6f, 0.5f);
@@ -292,7 +292,7 @@ public class Scene
 		menu.star = new GameObject[3];
 		menu.star_shadow = new GameObject[3];
 		menu.effect_end_star = new GameObject[3];
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < menu.star.Length; i++)
 		{
 			menu.star_shadow[i] = obj("shadow" + i, inner, (i - 1) * 0.9f, 0.8f);
 			look(menu.star_shadow[i]);

@@ -151,7 +151,7 @@ public class bubbles : MonoBehaviour {
 				if(gameObject.name == bs.bonusName[1]){
 					// The bomb marks all eight cells around the struck bubble, whatever their
 					// colour.
-					for(int mc = 0; mc < 8; ++mc){
+					for(int mc = 0; mc < verifyposition.Length; ++mc){
 						RaycastHit2D hit = Physics2D.Raycast(
 						(Vector2)col.transform.position + verifyposition[mc],Vector2.zero,Mathf.Infinity,mask);
 						
@@ -214,7 +214,7 @@ public class bubbles : MonoBehaviour {
 
 	bool verify_threebubble(Transform tverify){
 		bool move = false;
-		for(int mc = 0; mc < 8; ++mc){
+		for(int mc = 0; mc < verifyposition.Length; ++mc){
 			RaycastHit2D hit = Physics2D.Raycast(
 			(Vector2)tverify.position + verifyposition[mc],Vector2.zero,Mathf.Infinity,mask);
 			if(hit && hit.transform && hit.transform.name == tverify.name){
@@ -237,7 +237,7 @@ public class bubbles : MonoBehaviour {
 		bool move = false;
 		// Probes in the order top, left, right, top-left, top-right, bottom-left, bottom-right,
 		// bottom. With yeschek false it stops at the first match.
-		for(int mc = 0; mc < 8; ++mc){
+		for(int mc = 0; mc < verifyposition.Length; ++mc){
 			if(mc == 0){
 				dir = 1;
 			}else if(mc == 1){
@@ -311,7 +311,7 @@ public class bubbles : MonoBehaviour {
 	}
 
 	void check_pre_connects(){
-		for(int mc = 3; mc < 8; ++mc){
+		for(int mc = 3; mc < verifyposition.Length; ++mc){
 			RaycastHit2D hit = Physics2D.Raycast(
 			(Vector2)transform.position + verifyposition[mc],Vector2.zero,Mathf.Infinity,mask);
 			
@@ -352,7 +352,7 @@ public class bubbles : MonoBehaviour {
 		if(gameObject.layer == 0)return;
 
 		// Checar todos eles a procura de um igual.
-		for(int mc = 0; mc < 8; ++mc){
+		for(int mc = 0; mc < verifyposition.Length; ++mc){
 			RaycastHit2D hit = Physics2D.Raycast(
 			(Vector2)transform.position + verifyposition[mc],Vector2.zero,Mathf.Infinity,mask);
 			if(hit && hit.transform && (hit.transform != transform) && hit.transform.name == transform.name){

@@ -107,7 +107,7 @@ public class Jobs
 		s.shot().name = "bomb";
 		s.aim(at.x, at.y);
 		s.fire();
-		for (int i = 0; i < 50 && !GameObject.Find("blast"); i++) s.wait(0.02f);
+		for (int i = 0; i < 50 && !GameObject.Find("blast"); i++) s.wait(Time.fixedDeltaTime);
 		SpriteRenderer blast = GameObject.Find("blast").GetComponent<SpriteRenderer>();
 		s.wait(0.1f);
 		Assert.True(blast.color.a < 1);

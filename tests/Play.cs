@@ -48,7 +48,7 @@ static class Play
 			foreach (Transform c in g.transform.Cast<Transform>().ToArray())
 				if (c.name != "ball") UnityEngine.Object.Destroy(c.gameObject);
 		}
-		s.wait(0.02f);
+		s.wait(Time.fixedDeltaTime);
 	}
 
 	// the bubble at (x, y), rounded to the grid; target: the lowest one in the middle column
@@ -58,7 +58,7 @@ static class Play
 	// names the shot, aims at the bubble, fires, and waits for the pops
 	public static void shoot(this Scene s, GameObject at, string name)
 	{
-		for (int i = 0; i < 100 && !s.shot(); i++) s.wait(0.02f);
+		for (int i = 0; i < 100 && !s.shot(); i++) s.wait(Time.fixedDeltaTime);
 		s.shot().name = name;
 		s.aim(at.transform.position.x, at.transform.position.y);
 		s.fire();
@@ -72,14 +72,14 @@ static class Play
 		s.wait(0.1f);
 		s.aim(0, 2);
 		s.fire();
-		for (int i = 0; i < 200 && Global.typeGame == 0; i++) s.wait(0.02f);
+		for (int i = 0; i < 200 && Global.typeGame == 0; i++) s.wait(Time.fixedDeltaTime);
 	}
 
 	// the field drops fast until it reaches the launcher
 	public static void lose(this Scene s)
 	{
 		s.shooter.time_linemovie = 0.1f;
-		for (int i = 0; i < 1000 && Global.typeGame == 0; i++) s.wait(0.02f);
+		for (int i = 0; i < 1000 && Global.typeGame == 0; i++) s.wait(Time.fixedDeltaTime);
 	}
 
 	public static string text(this GameObject g) => g.GetComponent<TMPro.TextMeshPro>().text;

@@ -196,7 +196,7 @@ public class Rules
 		{
 			Assert.True(last < start);
 			last = low();
-			s.wait(0.02f);
+			s.wait(Time.fixedDeltaTime);
 		}
 		Assert.Equal(2, Global.typeGame);
 		Assert.Equal(-2.5f, last, 1);
