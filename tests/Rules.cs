@@ -4,8 +4,8 @@ using com.werplay.androidutilities;
 using UnityEngine;
 using Xunit;
 
-// The rules and branches the jobs rest on. The field is made plain (no two bubbles alike) and the
-// bubbles a case needs are named "0", like the shot.
+// The rules and branches that the game's features rest on. The field is made plain (no two bubbles
+// alike) and the bubbles a case needs are named "0", like the shot.
 public class Rules
 {
 	static AndroidAdMobController ads => SA_Singleton<AndroidAdMobController>.instance;

@@ -6,8 +6,8 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// One short test a job of ../shared/PLAN.md §2, through the host's scene.
-public class Jobs
+// One short test for each thing the game does, through the host's scene.
+public class Features
 {
 	static AndroidAdMobController ads => SA_Singleton<AndroidAdMobController>.instance;
 	static GooglePlayManager games => SA_Singleton<GooglePlayManager>.instance;
