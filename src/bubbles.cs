@@ -110,8 +110,8 @@ public class bubbles : MonoBehaviour {
 		mask = lm;
 	}
 
-	public void set_bubbleshoter2016(bublesshooter2016 bus){
-		bs = bus;
+	public void set_bubbleshoter2016(bublesshooter2016 shooter){
+		bs = shooter;
 	}
 
 	void OnCollisionEnter2D(Collision2D col) {
@@ -213,7 +213,7 @@ public class bubbles : MonoBehaviour {
 	}
 
 	bool verify_threebubble(Transform tverify){
-		bool move = false;
+		bool found = false;
 		for(int mc = 0; mc < verifyposition.Length; ++mc){
 			RaycastHit2D hit = Physics2D.Raycast(
 			(Vector2)tverify.position + verifyposition[mc],Vector2.zero,Mathf.Infinity,mask);
@@ -223,20 +223,20 @@ public class bubbles : MonoBehaviour {
 						hit.transform.GetComponent<bubbles>().check_bubblesdestroy = true;
 					}
 					
-					move = true;
+					found = true;
 					break;
 				}
 			}
 		}
 		
-		return move;
+		return found;
 	}
 
-	bool verify_bubbledestroy(Transform tverify,Transform notverify,bool yeschek){
+	bool verify_bubbledestroy(Transform tverify,Transform notverify,bool mark_all){
 		int dir = 0;
-		bool move = false;
+		bool found = false;
 		// Probes in the order top, left, right, top-left, top-right, bottom-left, bottom-right,
-		// bottom. With yeschek false it stops at the first match.
+		// bottom. With mark_all false it stops at the first match.
 		for(int mc = 0; mc < verifyposition.Length; ++mc){
 			if(mc == 0){
 				dir = 1;
@@ -262,8 +262,8 @@ public class bubbles : MonoBehaviour {
 			if(hit && hit.transform && hit.transform != notverify && hit.transform.name == tverify.name){
 				// Todos os bublles em volta dele devem ser checados também
 				
-				move = true;
-				if(yeschek){
+				found = true;
+				if(mark_all){
 					if(hit.transform.GetComponent<bubbles>()){
 						hit.transform.GetComponent<bubbles>().check_bubblesdestroy = true;
 					}
@@ -272,7 +272,7 @@ public class bubbles : MonoBehaviour {
 				}
 			}
 		}
-		return move;
+		return found;
 	}
 
 	public void one_destroybubble(){

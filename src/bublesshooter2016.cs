@@ -16,7 +16,7 @@ public class bublesshooter2016 : MonoBehaviour
 	public GameObject pathPrefab;
 	GameObject bubblestart;
 
-	public GameObject[] bubbles; // bublesshooter2016
+	public GameObject[] bubbles; // one a colour
 	public GameObject boxcreate;
 	public Sprite[] bonusSprite; // bonus chance
 	public string[] bonusName; // bonus chance
@@ -174,7 +174,7 @@ public class bublesshooter2016 : MonoBehaviour
 		bubblezona = creatobject ("bubblezona");
 		bubbledestroyzona = creatobject ("bubbledestroyzona");
 		
-		// one bublesshooter2016 triger position (triger border)
+		// first bubble position (the box's lower left corner)
 		createposition.x = boxcreate.transform.position.x - boxcreate.GetComponent<BoxCollider2D> ().size.x * 0.5f * boxcreate.transform.localScale.x;
 		createposition.y = boxcreate.transform.position.y - boxcreate.GetComponent<BoxCollider2D> ().size.y * 0.5f * boxcreate.transform.localScale.y;
 		createposition.z = boxcreate.transform.position.z;
@@ -292,9 +292,9 @@ public class bublesshooter2016 : MonoBehaviour
 		gui_set_txt (0, gui_txt_numbubble.ToString ());
 	}
 	
-	public void bubble_check_defeat (Transform test)
+	public void bubble_check_defeat (Transform bubble)
 	{
-		float dist_defeat = Mathf.Abs (bubblestartposition.transform.position.y - test.transform.position.y);
+		float dist_defeat = Mathf.Abs (bubblestartposition.transform.position.y - bubble.position.y);
 		if (dist_defeat < bubbleRadius2X * 3 && statusGame == 0) {
 			statusGame = 2;
 			Camera.main.GetComponent<mainscript> ().typegame = 2;
@@ -374,16 +374,16 @@ public class bublesshooter2016 : MonoBehaviour
 			}
 			// efect
 			if (UnityEngine.Random.Range (0, 100) < chance_efrozen) {
-				GameObject teye = Instantiate (efrozen, vSetGetVector3 (temp.transform.position.x, temp.transform.position.y, -0.01f), Quaternion.identity);
-				teye.name = "efrozen";
-				teye.transform.parent = temp.transform;
+				GameObject tfrozen = Instantiate (efrozen, vSetGetVector3 (temp.transform.position.x, temp.transform.position.y, -0.01f), Quaternion.identity);
+				tfrozen.name = "efrozen";
+				tfrozen.transform.parent = temp.transform;
 				temp.GetComponent<bubbles> ().efrozen = 1;
 			}
 			// efect fire
 			if (UnityEngine.Random.Range (0, 100) < chance_ebubble) {
-				GameObject teye = Instantiate (ebubble, vSetGetVector3 (temp.transform.position.x, temp.transform.position.y, -0.01f), Quaternion.identity);
-				teye.name = "ebubble";
-				teye.transform.parent = temp.transform;
+				GameObject tfire = Instantiate (ebubble, vSetGetVector3 (temp.transform.position.x, temp.transform.position.y, -0.01f), Quaternion.identity);
+				tfire.name = "ebubble";
+				tfire.transform.parent = temp.transform;
 				temp.GetComponent<bubbles> ().ebubble = 1;
 			}
 		}
@@ -435,25 +435,25 @@ public class bublesshooter2016 : MonoBehaviour
 		// while the spawn origin is below zero and faster above it.
 		if (time_realmoveline >= time_linemovie) {
 			
-			Vector3 bonusLine = vSetGetVector3 (bubblestposition.x, bubblestposition.y - bubbleRadius2X, bubblezona.transform.position.z);
+			Vector3 next_line = vSetGetVector3 (bubblestposition.x, bubblestposition.y - bubbleRadius2X, bubblezona.transform.position.z);
 			
 			//moving boucing
 			if (bubblestposition.y < 0) {
-				bubblezona.transform.position = Vector3.MoveTowards (bubblezona.transform.position, bonusLine, 1f * Time.deltaTime);
+				bubblezona.transform.position = Vector3.MoveTowards (bubblezona.transform.position, next_line, 1f * Time.deltaTime);
 			} else {
-				bubblezona.transform.position = Vector3.MoveTowards (bubblezona.transform.position, bonusLine, 5f * Time.deltaTime);
+				bubblezona.transform.position = Vector3.MoveTowards (bubblezona.transform.position, next_line, 5f * Time.deltaTime);
 			}
 			
 			// When the step is nearly reached it snaps exactly onto the target so rounding never
 			// accumulates.
-			if (Vector2.Distance (bubblezona.transform.position, bonusLine) < 0.01f) {
+			if (Vector2.Distance (bubblezona.transform.position, next_line) < 0.01f) {
 				
 				time_realmoveline = 0;
 				
 				// bubble_check_defeat
 				bubbles_distance_check ();
 				
-				bubblestposition = bubblezona.transform.position = bonusLine;
+				bubblestposition = bubblezona.transform.position = next_line;
 				
 				// Once the field is below zero, each drop raises the on-screen cap by one row, so
 				// a new row spawns at the top.
@@ -514,11 +514,11 @@ public class bublesshooter2016 : MonoBehaviour
 			Destroy (zona_primitive);
 		}
 		// One pattern per three columns, rounded up, e.g. 9 columns give 3 patterns and 10 give 4.
-		int coint = Mathf.CeilToInt (bubblesNumLine / 3.0f);
+		int count = Mathf.CeilToInt (bubblesNumLine / 3.0f);
 		float pos_step = _distancepath * 0.5f;
 		
 		float _scrpos_border = createposition.x + boxcreate.GetComponent<BoxCollider2D>().size.x * boxcreate.transform.localScale.x;
-		for (int px = 0; px < coint; px++) {
+		for (int px = 0; px < count; px++) {
 			// type_create counts from 1; a value past the pattern list picks a random pattern for
 			// each slot.
 			int _type_create = type_create - 1;
@@ -528,12 +528,12 @@ public class bublesshooter2016 : MonoBehaviour
 			GameObject temp = Instantiate (primitivepath [_type_create], vSetGetVector3 ((createposition.x - 0.1f + pos_step) + _distancepath * px, createposition.y + pos_step, createposition.z), Quaternion.identity);
 			
 			temp.transform.parent = zona_primitive.transform;
-			foreach (Transform getp in temp.transform) {
-				if (getp.name == "bonus") {
+			foreach (Transform slot in temp.transform) {
+				if (slot.name == "bonus") {
 					continue;
 				}
-				if (getp.position.x + bubbleRadius2X < _scrpos_border) {
-					create_onebubble(UnityEngine.Random.Range (0, difficultyGame), getp.position, false);
+				if (slot.position.x + bubbleRadius2X < _scrpos_border) {
+					create_onebubble(UnityEngine.Random.Range (0, difficultyGame), slot.position, false);
 				}
 				// Counts every non-bonus slot, including those skipped past the right border, so
 				// the total spent matches the pattern size.
@@ -549,7 +549,7 @@ public class bublesshooter2016 : MonoBehaviour
 			return;
 		}
 		
-		//max bublesshooter2016
+		//max bubbles
 		if (bubble_maxcreat ())
 			return;
 		
@@ -566,9 +566,9 @@ public class bublesshooter2016 : MonoBehaviour
 		if (last_number == 0) {
 			time_realmoveline = time_linemovie;
 			bubblezona.transform.position = vSetGetVector3 (0, bubbleRadius2X * (bubblesScenaMax / bubblesNumLine), 0);
-			foreach (Transform bles in bubblezona.transform) {
-				GameObject thisbleek = Instantiate (bleek, bles.position, bles.rotation);
-				thisbleek.transform.parent = bles;
+			foreach (Transform tBubbles in bubblezona.transform) {
+				GameObject thisbleek = Instantiate (bleek, tBubbles.position, tBubbles.rotation);
+				thisbleek.transform.parent = tBubbles;
 			}
 		}
 	}
@@ -731,11 +731,11 @@ public class bublesshooter2016 : MonoBehaviour
 		if (!bubble) {
 			return;
 		}
-		float tb = Vector2.Distance (bubble.transform.position, bubblestartposition.transform.position);
-		float tc = Vector2.Distance (boxcreate.transform.position, bubblestartposition.transform.position);
+		float dist_bubble = Vector2.Distance (bubble.transform.position, bubblestartposition.transform.position);
+		float dist_box = Vector2.Distance (boxcreate.transform.position, bubblestartposition.transform.position);
 		
 		// A bubble farther from the launcher than the spawn box has left the field and is removed.
-		if (tb > tc) {
+		if (dist_bubble > dist_box) {
 			Destroy (bubble);
 		}
 	}
