@@ -46,7 +46,7 @@ public static class Global {
 	public static string[] txt_speech3 = { "Bubbles of the same colour that touch pop together." };
 	public static string[] txt_speech4 = { "Bubbles left hanging fall. Keep the field from reaching the launcher." };
 	public static string[] txt_speech5 = { "Clear the field to win stars and gifts for your pony." };
-	public static string[] txt_deffuculty = { "Difficulty" };
+	public static string[] txt_difficulty = { "Difficulty" };
 	public static string[] txt_easy = { "Easy" };
 	public static string[] txt_normal = { "Normal" };
 	public static string[] txt_hard = { "Hard" };

@@ -21,7 +21,7 @@ public class Highscore : MonoBehaviour {
 	const string MY_BANNERS_AD_UNIT_ID = "YOUR_BANNER_AD_UNIT_ID";
 	const string MY_INTERSTISIALS_AD_UNIT_ID = "YOUR_INTERSTITIAL_AD_UNIT_ID";
 
-	bool ConnectGooglePlay = false;
+	bool connect_started = false;
 	bool init_google_play = false;
 
 	bool quit_one_send = false;
@@ -40,7 +40,7 @@ public class Highscore : MonoBehaviour {
 	public static event System.Action<string> pressedNeutralEvent;
 
 	string playerLabel;
-	string TplayerLabel;
+	string startPlayerLabel;
 	static AndroidJavaObject jo;
 	static AndroidJavaClass jc;
 
@@ -68,7 +68,7 @@ public class Highscore : MonoBehaviour {
 
 		// Both labels start equal, so avatar_player_enable shows the avatar only after a connect
 		// or disconnect handler changes playerLabel.
-		TplayerLabel = playerLabel = "Player";
+		startPlayerLabel = playerLabel = "Player";
 
 		for(int i = 0; i < avatar_leader.Length; i++)
 			avatar_leader[i].SetActive(false);
@@ -140,7 +140,7 @@ public class Highscore : MonoBehaviour {
 
 	void avatar_player_enable(Vector3 pos, string sname, string sscore){
 		if(avatar){
-            if (TplayerLabel != playerLabel){
+            if (startPlayerLabel != playerLabel){
                 avatar.SetActive(true);
             }
 			avatar.transform.position = pos;
@@ -257,7 +257,7 @@ public class Highscore : MonoBehaviour {
         if (GameApiAndroid()) return;
     }
 
-    #region XOR
+    #region MD5
     //String Value to Hash generation function
     public string Md5Sum(string input)
     {
@@ -311,7 +311,7 @@ public class Highscore : MonoBehaviour {
 		banner1 = SA_Singleton<AndroidAdMobController>.instance.CreateAdBanner (TextAnchor.UpperRight, GADBannerSize.BANNER);
 	}
 
-	void CreateBannerUpperCneter() {		
+	void CreateBannerUpperCenter() {		
 		banner1 = SA_Singleton<AndroidAdMobController>.instance.CreateAdBanner (TextAnchor.UpperCenter, GADBannerSize.BANNER);
 	}
 
@@ -343,7 +343,7 @@ public class Highscore : MonoBehaviour {
 	/// banner1 is nulled after destruction, so the other B1 methods throw until a Create method
 	/// runs again.
 	/// </summary>
-	void B1Destrouy() {
+	void B1Destroy() {
 		SA_Singleton<AndroidAdMobController>.instance.DestroyBanner(banner1.id);
 		banner1 = null;
 	}
@@ -369,12 +369,12 @@ public class Highscore : MonoBehaviour {
 		banner2.Refresh();
 	}
 
-	void B2Destrouy() {
+	void B2Destroy() {
 		SA_Singleton<AndroidAdMobController>.instance.DestroyBanner(banner2.id);
 		banner2 = null;
 	}
 
-	void ChnagePostToMiddle() {
+	void ChangePosToMiddle() {
 		banner1.SetBannerPosition(TextAnchor.MiddleCenter);
 	}
 
@@ -479,13 +479,13 @@ public class Highscore : MonoBehaviour {
       
         List<GPScore> scores = loadedLeaderBoard.GetScoresList(GPBoardTimeSpan.ALL_TIME, GPCollectionType.GLOBAL);
         foreach (GPScore score in scores){
-            GooglePlayerTemplate gpsp = SA_Singleton<GooglePlayManager>.instance.GetPlayerById(score.playerId);
-            if (gpsp != null){
+            GooglePlayerTemplate leader = SA_Singleton<GooglePlayManager>.instance.GetPlayerById(score.playerId);
+            if (leader != null){
 				avatar_leader[0].transform.FindChild("txtscore").GetComponent<TextMeshPro>().text = score.score.ToString();
-				avatar_leader[0].transform.FindChild("txtname").GetComponent<TextMeshPro>().text = gpsp.name;
+				avatar_leader[0].transform.FindChild("txtname").GetComponent<TextMeshPro>().text = leader.name;
 
-                if (gpsp.hasIconImage){
-                    Texture2D t = gpsp.icon;
+                if (leader.hasIconImage){
+                    Texture2D t = leader.icon;
                     Rect r = new Rect(0, 0, t.width, t.height);
                     avatar_leader[0].GetComponent<SpriteRenderer>().sprite = Sprite.Create(t, r, new Vector2(0.5f, 0.5f), 200);
                 }
@@ -497,9 +497,9 @@ public class Highscore : MonoBehaviour {
 
     public void ConnectSubmitScore()
     {
-        // ConnectGooglePlay is set after the first attempt, so connect and the listeners are
+        // connect_started is set after the first attempt, so connect and the listeners are
         // registered at most once.
-        if (!ConnectGooglePlay && GooglePlayConnection.state != GPConnectionState.STATE_CONNECTED)
+        if (!connect_started && GooglePlayConnection.state != GPConnectionState.STATE_CONNECTED)
         {
             AndroidNativeSettings.Instance.EnableGamesAPI = true;
 
@@ -513,7 +513,7 @@ public class Highscore : MonoBehaviour {
             if (GooglePlayConnection.state == GPConnectionState.STATE_CONNECTED)
                 OnPlayerConnected();
         }
-        ConnectGooglePlay = true;
+        connect_started = true;
        
         SubmitScore(Global.score_all_game);
     }

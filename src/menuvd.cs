@@ -113,7 +113,7 @@ public class menuvd : MonoBehaviour {
 				set_active_dialog (0);	
 				break;
 			case 4://выбор сложности
-				txt[0].GetComponent<TMPro.TextMeshPro>().text = Global.txt_deffuculty[Global.Select_Language];
+				txt[0].GetComponent<TMPro.TextMeshPro>().text = Global.txt_difficulty[Global.Select_Language];
 				txt[14].GetComponent<TMPro.TextMeshPro>().text = Global.txt_easy[Global.Select_Language];
 				txt[15].GetComponent<TMPro.TextMeshPro>().text = Global.txt_normal[Global.Select_Language];
 				txt[16].GetComponent<TMPro.TextMeshPro>().text = Global.txt_hard[Global.Select_Language];
