@@ -309,8 +309,7 @@ public class bublesshooter2016 : MonoBehaviour
 	//создания объектов
 	GameObject creatobject (string name)
 	{
-		GameObject gobject;
-		gobject = new GameObject ();
+		GameObject gobject = new GameObject ();
 		gobject.name = name;
 		gobject.transform.parent = transform;
 		return gobject;
@@ -349,8 +348,7 @@ public class bublesshooter2016 : MonoBehaviour
 		if (quitgame) {
 			return;
 		}
-		GameObject _ef = Instantiate(effect[id_effect], pos.position, Quaternion.identity);
-		Destroy(_ef, time_destroy);
+		Destroy(Instantiate(effect[id_effect], pos.position, Quaternion.identity), time_destroy);
 	}
 
 	GameObject create_onebubble (int id_bubble, Vector3 pos, bool path)
